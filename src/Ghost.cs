@@ -131,6 +131,7 @@ public class Ghost : MonoBehaviour {
             goalTile = stageHandler.GetTile(currentTile.row, currentTile.col + distance);
             if (!goalTile || goalTile.locked)
             {
+                goalTile = null;
                 distance = (distance == 1) ? -1 : 1;
             }
         }

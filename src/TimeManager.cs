@@ -20,6 +20,8 @@ public class TimeManager : MonoBehaviour {
 	void Awake()
 	{
 		stageHandler = GameObject.Find("StageHandler").GetComponent<StageHandler>();
+		// The materials are shared assets that keep the last night's saturation across loads.
+		ResetMaterials();
 		ambientPlayer.clip = dayClip;
 		ambientPlayer.Play();
 	}
