@@ -225,9 +225,9 @@ public class GameTests
 		Load(Scenes.Stage);
 		Play("up 10", "right 10", "right 10", "right 8");
 		Assert.InRange(Distance(Char1, Find<EndPointKey>("Potion")), 0F, 2 * Scenes.Reach);
-		Assert.True(GameObject.Find("House").GetComponent<EndPoint>().locked);
+		Assert.True(Find<EndPoint>("House").locked);
 		Play("10");
-		Assert.False(GameObject.Find("House").GetComponent<EndPoint>().locked);
+		Assert.False(Find<EndPoint>("House").locked);
 		Assert.True(Char2.potionMark.activeSelf && ! Char1.potionMark.activeSelf);
 		Assert.Equal(new[] { "potion" }, AudioSource.played);
 		Assert.False(GameObject.Find("Potion"));
