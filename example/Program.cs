@@ -96,8 +96,8 @@ public static class Program
 
 	private static string Describe(string label, Character c)
 	{
-		string marks = string.Join(" ", new[] { ("active", c.activeMark), ("potion", c.potionMark), ("sense", c.senseMark) }
-			.Where(mark => mark.Item2.activeSelf).Select(mark => mark.Item1));
+		string marks = string.Join(" ", new (string name, GameObject mark)[] { ("active", c.activeMark), ("potion", c.potionMark), ("sense", c.senseMark) }
+			.Where(pair => pair.mark.activeSelf).Select(pair => pair.name));
 		string state = c.dead ? "dead" : c.activeControl ? "in control" : c.follow ? "following" : "waiting";
 		tk2dSprite sprite = c.GetComponent<tk2dSprite>();
 		return $"{label} tile {TileName(c.currentTile)} at {At(c.transform)} {state}, {c.GetComponent<tk2dSpriteAnimator>().clipName}"
